@@ -25,6 +25,7 @@ public class UiManager : MonoBehaviour
     public GameObject startPage;
     public GameObject helpPage;
     public GameObject rankingPage;
+    public TextMeshProUGUI rankingText;
 
 
     [Header("결과 창")]
@@ -158,6 +159,25 @@ public class UiManager : MonoBehaviour
     {
         Close();
         rankingPage.SetActive(true);
+
+        // The ranking is kept sorted best first, so it is listed in its stored order.
+        List<string> ranking = new List<string>();
+        for (int i = 0; i < G.gameManager.rank_.score.Count; i++)
+        {
+            ranking.Add(string.Format("{0}. {1} {2}", i + 1, G.gameManager.rank_.nickname[i], G.gameManager.rank_.score[i]));
+        }
+        rankingText.SetText(string.Join("\n", ranking));
+    }
+
+    /// <summary>
+    /// Registers the finished run on the End scene: the StageManager destroyed at the end of the run
+    /// still holds its score.
+    /// </summary>
+    public void BtnRankAdd()
+    {
+        G.gameManager.AddRankData(G.stageManager.Score, result_Rank_Init.text);
+        G.gameManager.QuickSort(G.gameManager.rank_.score, 0, G.gameManager.rank_.score.Count - 1);
+        G.gameManager.SaveRankData();
     }
 
     public void BtnExit()
