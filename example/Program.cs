@@ -39,7 +39,11 @@ public static class Program
                 break;
             case "key":
                 var key = arg.Split(' ');
-                var code = Enum.Parse<KeyCode>(key[0]);
+                if (!Enum.TryParse<KeyCode>(key[0], out var code))
+                {
+                    Console.WriteLine("no key " + key[0]);
+                    break;
+                }
                 Input.Press(code);
                 Frames(key.Length > 1 ? int.Parse(key[1]) : 1);
                 Input.Release(code);
