@@ -24,7 +24,8 @@ public class GameTests
     static string Text(string name) => Find(name).GetComponent<TextMeshProUGUI>().text;
     static int Hearts => Engine.objects.Count(o => o.name == "HeartImage(Clone)");
     static Transform Player => G.playerManager.transform;
-    static Vector3 Velocity => G.playerManager.GetComponent<Rigidbody>().velocity;
+    static Rigidbody Body => G.playerManager.GetComponent<Rigidbody>();
+    static Vector3 Velocity => Body.velocity;
     static void PlayToEnd()
     {
         for (int i = 0; i < 5; i++) Play("key F5");
@@ -138,9 +139,9 @@ public class GameTests
         Assert.Equal(-1, Player.position.y);
         Assert.InRange(Player.position.x, 8, 10);
         Play("wait 20", "key RightArrow");
-        Assert.True(G.playerManager.GetComponent<Rigidbody>().useGravity);
+        Assert.True(Body.useGravity);
         Play("land Straight", "wait 5", "bump Nomal");
-        Assert.True(G.playerManager.GetComponent<Rigidbody>().useGravity);
+        Assert.True(Body.useGravity);
 
         Play("land Spike");
         Assert.Equal(9, G.stageManager.lifeCount);
