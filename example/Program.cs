@@ -96,7 +96,8 @@ public static class Program
 
     /// <summary>The player meets other: a trigger, or a contact whose normal points from other to the player.
     /// A landing meets other against gravity, so the player is put on top of it (or under it when gravity is
-    /// reversed); a bump meets it from the side the player is on.</summary>
+    /// reversed); a bump meets it from the side the player is on. As when a face meets a face, the contact has
+    /// four points with one normal.</summary>
     static void Contact(string how, GameObject player, GameObject other)
     {
         if (how == "touch")
@@ -109,7 +110,7 @@ public static class Program
         var normal = how == "bump" ? new Vector3(away.x, 0, away.z).normalized : Physics.gravity.y < 0 ? Vector3.up : Vector3.down;
         if (how == "land") player.transform.position = other.transform.position + normal;
         var contact = new ContactPoint { point = player.transform.position - normal * 0.5f, normal = normal };
-        player.SendMessage("OnCollisionEnter", new Collision(other.GetComponent<Collider>(), contact));
+        player.SendMessage("OnCollisionEnter", new Collision(other.GetComponent<Collider>(), contact, contact, contact, contact));
     }
 
     static GameObject Object(string name, float x = 0, float y = 0, float z = 0, Transform parent = null)

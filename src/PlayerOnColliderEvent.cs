@@ -55,8 +55,8 @@ public class PlayerOnColliderEvent : MonoBehaviour
 
     private void OnCollisionEnter(Collision collision)
     {
-        // Contacts within 0.01 seconds of the last handled one are ignored, so the player does not
-        // bounce twice off one landing.
+        // Contacts within 0.01 seconds of the last handled one are ignored, the other contacts of
+        // this collision too, so the player does not bounce twice off one landing.
         if (timer > Time.time)
             return;
 
@@ -64,7 +64,7 @@ public class PlayerOnColliderEvent : MonoBehaviour
 
         float wallDistace = 45;
         float jumpPower = G.playerManager.jumpPower;
-        for (int i = 0; i < collision.contactCount; i++)
+        for (int i = 0; i < collision.contactCount && timer <= Time.time; i++)
         {
             Vector3 direction = transform.position - collision.GetContact(i).point;
             timer = Time.time + 0.01f;
