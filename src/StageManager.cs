@@ -91,6 +91,11 @@ public class StageManager : MonoBehaviour
     public void NextStage()
     {
         stage++;
+        if (Physics.gravity.y > 0)
+        {
+            Physics.gravity *= -1;
+        }
+
         // After the last stage the run ends and the manager is destroyed, so a new game starts
         // with fresh state.
         if (stage == STAGE_COUNT)
@@ -101,11 +106,6 @@ public class StageManager : MonoBehaviour
 
 
             return;
-        }
-
-        if (Physics.gravity.y > 0)
-        {
-            Physics.gravity *= -1;
         }
 
         enemies.Clear();
@@ -138,8 +138,12 @@ public class StageManager : MonoBehaviour
 
     public void LifeAdd()
     {
+        // At MAX_LIFE the count stays and no heart is added.
+        if (lifeCount >= MAX_LIFE)
+        {
+            return;
+        }
         lifeCount++;
-        // Clamped to MAX_LIFE, but a heart is still added even when the count is already capped.
         lifeCount = Mathf.Clamp(lifeCount, 0, MAX_LIFE);
         GameObject go = Instantiate(heart, Vector3.zero, Quaternion.identity, G.UiManager.lifeCpuntTransform);
         G.UiManager.lifeCount.Add(go);

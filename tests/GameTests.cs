@@ -92,8 +92,8 @@ public class GameTests
         Play("wait 49");
         Assert.Equal(1.5, heal.position.y, 1);
         Assert.InRange(heal.rotation.eulerAngles.y, 88, 92);
-        Play("touch Score", "touch Heal");
-        Assert.Equal((800, 11), (G.stageManager.Score, Hearts));
+        Play("key R", "touch Score", "touch Heal");
+        Assert.Equal((800, 10), (G.stageManager.Score, Hearts));
         Assert.Null(Find("Score"));
 
         Play("touch Dash", "key RightArrow", "wait 20", "key RightArrow");
@@ -219,8 +219,8 @@ public class GameTests
         Assert.Equal(("Stage2", 1f, "stage 2"), (Engine.scene, Time.timeScale, Text("StageText")));
         Play("key F5", "key F5", "key F5");
         Assert.Equal("Stage5", Engine.scene);
-        Play("key F5", "key F5");
-        Assert.Equal("End", Engine.scene);
+        Play("land Reverse", "key F5", "key F5");
+        Assert.Equal(("End", -9.81f), (Engine.scene, Physics.gravity.y));
     }
 
     [Fact]
