@@ -95,8 +95,7 @@ public class Enemy : MonoBehaviour
 
         float timer = 0;
         Vector3 start = transform.position;
-        Vector3 end = Vector3.zero;
-        end = pos;
+        Vector3 end = pos;
 
         // While turning the track runs along z instead of x, so the overshoot of 1 unit past the
         // player goes along the current axis.

@@ -59,8 +59,7 @@ public class GameManager : MonoBehaviour
 
     public void SaveRankData()
     {
-        string temp_Var = JsonUtility.ToJson(rank_);
-        File.WriteAllText(Rank_Data_File_Path + Rank_Data_File_Name, temp_Var);
+        File.WriteAllText(Rank_Data_File_Path + Rank_Data_File_Name, JsonUtility.ToJson(rank_));
     }
 
     public void LoadRankData()
@@ -72,8 +71,7 @@ public class GameManager : MonoBehaviour
             return;
         }
 
-        string temp_Var = File.ReadAllText(Rank_Data_File_Path + Rank_Data_File_Name);
-        rank_ = JsonUtility.FromJson<Rank_Data>(temp_Var);
+        rank_ = JsonUtility.FromJson<Rank_Data>(File.ReadAllText(Rank_Data_File_Path + Rank_Data_File_Name));
     }
 
     public void AddRankData(int _score, string _nickname)

@@ -6,7 +6,7 @@ public class PlayerOnColliderEvent : MonoBehaviour
     Rigidbody rigid;
     private void Awake()
     {
-        rigid = GetComponent<Rigidbody>(); ;
+        rigid = GetComponent<Rigidbody>();
     }
 
     private void Start()
