@@ -130,9 +130,9 @@ public class GameManager : MonoBehaviour
 
     public Bullet CreateBullet(GameObject bulletObject, Vector3 pos, Quaternion rot)
     {
-        Bullet temp = Instantiate(bulletObject, pos, rot).GetComponent<Bullet>();
-        bullets.Add(temp);
-        return temp;
+        Bullet bullet = Instantiate(bulletObject, pos, rot).GetComponent<Bullet>();
+        bullets.Add(bullet);
+        return bullet;
     }
 
     /// <summary>

@@ -7,7 +7,7 @@ public class PlayerMovement : MonoBehaviour
     float axisH;
     float lastAxis;
     Vector3 moveDirection;
-    float keyDown;
+    float doubleTapTimer;
     Rigidbody rigid;
     private void Awake()
     {
@@ -26,7 +26,7 @@ public class PlayerMovement : MonoBehaviour
             
             // A second press within 0.3 seconds of the first counts as a double tap and uses the
             // held item.
-            if(keyDown >= Time.time)
+            if(doubleTapTimer >= Time.time)
             {
                 // A dash pushes toward the last facing direction plus 2 units up; any other item
                 // jumps straight up.
@@ -34,7 +34,7 @@ public class PlayerMovement : MonoBehaviour
                 UseItem(powerDirection);
                 return;
             }
-            keyDown = Time.time + 0.3f;
+            doubleTapTimer = Time.time + 0.3f;
         }
     }
 

@@ -62,7 +62,7 @@ public class PlayerOnColliderEvent : MonoBehaviour
 
         rigid.velocity = Vector3.zero;
 
-        float wallDistace = 45;
+        float wallAngle = 45;
         float jumpPower = G.playerManager.jumpPower;
         for (int i = 0; i < collision.contactCount && timer <= Time.time; i++)
         {
@@ -71,7 +71,7 @@ public class PlayerOnColliderEvent : MonoBehaviour
 
             // A contact counts as floor or ceiling when its normal is within 45° of vertical
             // either way; anything else is a wall.
-            if (Vector3.Angle(collision.GetContact(i).normal, Vector3.up) < wallDistace || Vector3.Angle(collision.GetContact(i).normal, Vector3.up) > 180 - wallDistace)
+            if (Vector3.Angle(collision.GetContact(i).normal, Vector3.up) < wallAngle || Vector3.Angle(collision.GetContact(i).normal, Vector3.up) > 180 - wallAngle)
             {
                 // The player bounces away from the contact, up off a floor or down off a ceiling.
                 direction = direction.y > 0 ? Vector3.up : Vector3.down;
@@ -93,8 +93,8 @@ public class PlayerOnColliderEvent : MonoBehaviour
                             // Gravity is flipped and the player rolled 180° so the new floor is
                             // underfoot.
                             Physics.gravity *= -1;
-                            Vector3 temp = new Vector3(transform.localEulerAngles.x, transform.localEulerAngles.y, transform.localEulerAngles.z + 180);
-                            G.playerManager.ItemTurn(block.transform.position, temp);
+                            Vector3 rotation = new Vector3(transform.localEulerAngles.x, transform.localEulerAngles.y, transform.localEulerAngles.z + 180);
+                            G.playerManager.ItemTurn(block.transform.position, rotation);
                             break;
                         case BlockType.Straight:
                             G.playerManager.pm.transform.position = block.transform.position + block.transform.forward * 2;
